@@ -1,0 +1,53 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// One test a job of shared/JOBS.md, through the example's scene and the engine stand-in's loop:
+/// typed lines as the program takes them, then what the scene shows.
+/// </summary>
+public class JobTests
+{
+	static GameManager Game
+	{
+		get { return GameManager.instance; }
+	}
+	
+	static vp_FPPlayerEventHandler Player
+	{
+		get { return Game.Player.GetComponent<vp_FPPlayerEventHandler>(); }
+	}
+	
+	/// <summary>
+	/// A first start: nothing saved, static settings as a new program has them.
+	/// </summary>
+	static void Launch()
+	{
+		File.Delete(Path.Combine(System.AppContext.BaseDirectory, "PlayerPrefs.txt"));
+		GlobalSettingInfo.IsPlaying = false;
+		GlobalSettingInfo.Mute = false;
+		GlobalSettingInfo.UserSelected = 1;
+		Engine.Load(Program.Build);
+		Engine.Frame();
+	}
+	
+	static void Enter(params string[] lines)
+	{
+		foreach (string line in lines)
+		{
+			Program.Enter(line);
+		}
+	}
+	
+	[Fact]
+	public void Launch_ShowsMainMenuPausedWithControlsOff()
+	{
+		Launch();
+		Assert.True(Game.m_MainMenuPanel.activeInHierarchy);
+		Assert.True(Game.m_LogoMark.activeInHierarchy);
+		Assert.Equal("mainmenuscreen", Game.m_ScreenImage.mainTexture.name);
+		Assert.True(Player.Pause.Get());
+		Assert.False(Game.m_radar.enabled || Game.tc.enabled || Game.m_Camera.enabled || Game.m_Inputer.AllowGameplayInput
+			|| Game.m_crosshair.enabled);
+	}
+}
