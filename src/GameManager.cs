@@ -135,6 +135,7 @@ public class GameManager : MonoBehaviour
         Wave[currentWave - 1].SetActive(true);
 		currentWaveStartTime = Time.time;
 		waveCleared = false;
+		dead = false;
         hoMove[] waveObjects = Wave[currentWave - 1].GetComponentsInChildren<hoMove>();
         foreach (hoMove obj in waveObjects)
         {

@@ -50,4 +50,20 @@ public class JobTests
 		Assert.False(Game.m_radar.enabled || Game.tc.enabled || Game.m_Camera.enabled || Game.m_Inputer.AllowGameplayInput
 			|| Game.m_crosshair.enabled);
 	}
+	
+	[Fact]
+	public void Fail_ShowsFailedThenReplayAndStats_AgainAfterReturningToTheMenu()
+	{
+		Launch();
+		Enter("OnPressed_Play", "OnPressed_GameStart", "wait 1", "hit 100", "wait 1.5");
+		Assert.True(Game.m_FailedPanel.activeInHierarchy);
+		Enter("wait 4");
+		Assert.False(Game.m_FailedPanel.activeInHierarchy);
+		Assert.True(Game.m_ReplayPanel.activeInHierarchy && Game.m_GameGoneInfoPanel.activeInHierarchy);
+		Assert.Equal("Kills:      0", Game.killLabels[0].text);
+		Assert.False(Game.Wave[0].activeInHierarchy);
+		Assert.True(Player.Pause.Get());
+		Enter("OnPressed_BackToMainMenuFromShop", "OnPressed_Play", "OnPressed_GameStart", "wait 1", "hit 100", "wait 1.5");
+		Assert.True(Game.m_FailedPanel.activeInHierarchy);
+	}
 }
