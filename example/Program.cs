@@ -53,9 +53,7 @@ public static class Program
 			Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
 			break;
 		case "shoot":
-			GameObject wave = game.Wave.FirstOrDefault(w => w.activeInHierarchy);
-			hoMove[] enemies = wave == null ? new hoMove[0] : wave.GetComponentsInChildren<hoMove>();
-			foreach (hoMove enemy in enemies.Take(int.Parse(words[1])))
+			foreach (hoMove enemy in game.Wave.SelectMany(w => w.GetComponentsInChildren<hoMove>()).Take(int.Parse(words[1])))
 			{
 				if (player.CurrentWeaponAmmoCount.Get() <= 0)
 				{
