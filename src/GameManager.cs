@@ -333,6 +333,7 @@ public class GameManager : MonoBehaviour
 		// WaveCome must run before OnGoingCleard is cleared so Update counts the new wave's
 		// enemies, not an empty one.
 		WaveCome(currentWave);
+		Close(m_NextPanel2);
 		OnGoingCleard = false;
 		StartCoroutine(WaitOnGame(0.3f));
 		if(m_Player.Pause.Get())

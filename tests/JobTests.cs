@@ -66,4 +66,22 @@ public class JobTests
 		Enter("OnPressed_BackToMainMenuFromShop", "OnPressed_Play", "OnPressed_GameStart", "wait 1", "hit 100", "wait 1.5");
 		Assert.True(Game.m_FailedPanel.activeInHierarchy);
 	}
+	
+	[Fact]
+	public void Next_BriefsTheNextWaveThenStartsItWithTheBriefingClosed()
+	{
+		Launch();
+		Enter("OnPressed_Play", "OnPressed_GameStart", "wait 1", "shoot 8", "wait 6", "hit 40", "On_Next", "wait 1");
+		Assert.False(Game.m_NextPanel.activeInHierarchy || Game.m_GameGoneInfoPanel.activeInHierarchy);
+		Assert.True(Game.m_NextPanel2.activeInHierarchy);
+		Assert.StartsWith("That last wave", Game.briefLabel2.text);
+		Assert.True(Game.briefLabel2.text.Length < 60);
+		int rounds = Game.Player.GetComponent<vp_SimpleInventory>().m_WeaponTypes[3].LoadedAmmo;
+		Enter("OnPressed_Next", "wait 0.5");
+		Assert.Equal(100, Player.Health.Get());
+		Assert.Equal(rounds + 1000, Game.Player.GetComponent<vp_SimpleInventory>().m_WeaponTypes[3].LoadedAmmo);
+		Assert.True(Game.Wave[1].activeInHierarchy);
+		Assert.True(Game.m_OnGamePanel.activeInHierarchy);
+		Assert.False(Game.m_NextPanel2.activeInHierarchy);
+	}
 }
