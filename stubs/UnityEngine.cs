@@ -293,32 +293,36 @@ namespace UnityEngine
 	}
 	
 	/// <summary>
-	/// Saved in a small key=value file beside the program, so values outlive it.
+	/// Saved in a small key=value file beside the program, so values outlive it; read once.
 	/// </summary>
 	public static class PlayerPrefs
 	{
 		static readonly string s_Path = Path.Combine(AppContext.BaseDirectory, "PlayerPrefs.txt");
+		static Dictionary<string, string> s_Prefs;
 		
-		static Dictionary<string, string> Read()
+		static Dictionary<string, string> Prefs
 		{
-			if (!File.Exists(s_Path))
+			get
 			{
-				return new Dictionary<string, string>();
+				if (s_Prefs == null)
+				{
+					s_Prefs = !File.Exists(s_Path) ? new Dictionary<string, string>()
+						: File.ReadAllLines(s_Path).Select(l => l.Split('=')).ToDictionary(p => p[0], p => p[1]);
+				}
+				return s_Prefs;
 			}
-			return File.ReadAllLines(s_Path).Select(l => l.Split('=')).ToDictionary(p => p[0], p => p[1]);
 		}
 		
 		public static int GetInt(string key, int defaultValue)
 		{
 			string value;
-			return Read().TryGetValue(key, out value) ? int.Parse(value) : defaultValue;
+			return Prefs.TryGetValue(key, out value) ? int.Parse(value) : defaultValue;
 		}
 		
 		public static void SetInt(string key, int value)
 		{
-			Dictionary<string, string> prefs = Read();
-			prefs[key] = value.ToString();
-			File.WriteAllLines(s_Path, prefs.Select(p => p.Key + "=" + p.Value));
+			Prefs[key] = value.ToString();
+			File.WriteAllLines(s_Path, Prefs.Select(p => p.Key + "=" + p.Value));
 		}
 	}
 	
