@@ -340,7 +340,7 @@ namespace UnityEngine
 		static readonly List<Routine> s_Routines = new List<Routine>();
 		static readonly HashSet<Component> s_Awoken = new HashSet<Component>();
 		static readonly HashSet<Component> s_Started = new HashSet<Component>();
-		static readonly Dictionary<string, MethodInfo> s_Messages = new Dictionary<string, MethodInfo>();
+		static readonly Dictionary<(Type, string), MethodInfo> s_Messages = new Dictionary<(Type, string), MethodInfo>();
 		static Action s_Builder;
 		internal static bool s_Loading;
 		internal static KeyCode s_KeyDown;
@@ -432,7 +432,7 @@ namespace UnityEngine
 				{
 					continue;
 				}
-				string key = behaviour.GetType().FullName + "." + message;
+				(Type, string) key = (behaviour.GetType(), message);
 				MethodInfo method;
 				if (!s_Messages.TryGetValue(key, out method))
 				{
