@@ -103,10 +103,10 @@ public class JobTests
 		Assert.True(Game.m_NextPanel2.activeInHierarchy);
 		Assert.StartsWith("That last wave", Game.briefLabel2.text);
 		Assert.True(Game.briefLabel2.text.Length < 60);
-		int rounds = Game.Player.GetComponent<vp_SimpleInventory>().m_WeaponTypes[3].LoadedAmmo;
+		int rounds = Rounds(3);
 		Enter("OnPressed_Next", "wait 0.5");
 		Assert.Equal(100, Player.Health.Get());
-		Assert.Equal(rounds + 1000, Game.Player.GetComponent<vp_SimpleInventory>().m_WeaponTypes[3].LoadedAmmo);
+		Assert.Equal(rounds + 1000, Rounds(3));
 		Assert.True(Game.Wave[1].activeInHierarchy);
 		Assert.True(Game.m_OnGamePanel.activeInHierarchy);
 		Assert.False(Game.m_NextPanel2.activeInHierarchy);
