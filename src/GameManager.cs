@@ -657,7 +657,9 @@ public class GameManager : MonoBehaviour
 		if (!mute && m_NextSound)
 		{
 			m_NextSound.Play();
+			// The reload waits for the start sound to finish, as it would cut the sound off.
 			StartCoroutine(WaitForSounding());
+			return;
 		}
 		
 		GlobalSettingInfo.IsPlaying = true;
@@ -675,8 +677,8 @@ public class GameManager : MonoBehaviour
 	{
 		
 		yield return new WaitForSeconds(m_NextSound.clip.length);
-		
-		
+		GlobalSettingInfo.IsPlaying = true;
+		Application.LoadLevel(0);
 	}
 	 public IEnumerator WaitTypist()
 	{

@@ -204,7 +204,7 @@ public class JobTests
 		Launch(2);
 		Enter("On_PlayToStory", "On_Level2", "wait 7");
 		GameManager before = Game;
-		Enter("On_Start");
+		Enter("On_Start", "wait 1");
 		Assert.NotSame(before, Game);
 		Assert.True(GlobalSettingInfo.IsPlaying);
 		Assert.True(Game.Wave[1].activeInHierarchy);
