@@ -638,6 +638,9 @@ public class GameManager : MonoBehaviour
 		case 5:
 			m_Typist.GetComponent<UILabel>().text = texts[4];
 			break;
+		case 6:
+			m_Typist.GetComponent<UILabel>().text = texts[5];
+			break;
 		default:
 			m_Typist.GetComponent<UILabel>().text = texts[0];
 			break;
