@@ -323,7 +323,7 @@ public class GameManager : MonoBehaviour
 		m_Player.Health.Set(100.0f);
 		
 		// Identity rotation turns the player back to the default facing before the next wave.
-		Player.transform.rotation = new Quaternion(0, 0, 0, 1);
+		Player.transform.rotation = Quaternion.identity;
 		string weaponName = "4Gatlinggun";
 		AmmoIncluded = 1000;
 		m_Player.AddAmmo.Try(new object[] { weaponName, AmmoIncluded });

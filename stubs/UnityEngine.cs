@@ -73,7 +73,7 @@ namespace UnityEngine
 	{
 		internal readonly List<Transform> m_Children = new List<Transform>();
 		Transform m_Parent;
-		public Quaternion rotation = new Quaternion(0, 0, 0, 1);
+		public Quaternion rotation = Quaternion.identity;
 		
 		public Transform parent
 		{
@@ -161,6 +161,7 @@ namespace UnityEngine
 	
 	public struct Quaternion
 	{
+		public static readonly Quaternion identity = new Quaternion(0, 0, 0, 1);
 		public float x, y, z, w;
 		
 		public Quaternion(float x, float y, float z, float w)
