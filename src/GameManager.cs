@@ -161,18 +161,17 @@ public class GameManager : MonoBehaviour
 		
 		waveClearedTime = 0;
 		
-		float duration = elapsedTime;
 		//bonus
-		if (duration < 120) 
+		if (elapsedTime < 120) 
 		{
 			ScoreManager.instance.AddBonusPoints(1600f);
-		} else if (duration< 140) 
+		} else if (elapsedTime< 140) 
 		{
 			ScoreManager.instance.AddBonusPoints(1400f);
-		} else if (duration < 180) 
+		} else if (elapsedTime < 180) 
 		{
 			ScoreManager.instance.AddBonusPoints(1200f);
-		} else if (duration< 200) 
+		} else if (elapsedTime< 200) 
 		{
 			ScoreManager.instance.AddBonusPoints(1000f);
 		}
