@@ -192,17 +192,16 @@ public class GameManager : MonoBehaviour
 		Open(m_LogoMark);
 		Open(m_GameGoneInfoPanel);
 		int kills = totalEnemyCount - enemiesCount;
-		int i=0;
 		inventory = Player.GetComponent<vp_SimpleInventory>();
 		// Ammo shown on the stats panel is the loaded ammo of weapon types 2 and 3 only.
 		int ammos = inventory.m_WeaponTypes[2].LoadedAmmo + inventory.m_WeaponTypes[3].LoadedAmmo;
 		print("Ammo: " + ammos);
-		ammoLabels[i].text = "Ammo:   "+ammos;	
-		scoreLabels[i].text = "Score:  "+ScoreManager.instance.currentPoints;	
-		killLabels[i].text = "Kills:      "+kills;		
+		ammoLabels[0].text = "Ammo:   "+ammos;	
+		scoreLabels[0].text = "Score:  "+ScoreManager.instance.currentPoints;	
+		killLabels[0].text = "Kills:      "+kills;		
 		
-		timeLabels[i].text = "Time:   "+(int)elapsedTime+" s";	
-		levelLabels[i].text = "Level   "+currentWave;		
+		timeLabels[0].text = "Time:   "+(int)elapsedTime+" s";	
+		levelLabels[0].text = "Level   "+currentWave;		
 		
 		// Wave 6 is the last; from there the NEXT button leads back to the main menu instead of to
 		// another wave.
@@ -258,14 +257,13 @@ public class GameManager : MonoBehaviour
 		Open(m_LogoMark);
 		Open(m_GameGoneInfoPanel);
 		int kills = totalEnemyCount - enemiesCount;
-		int i=0;
 		inventory = Player.GetComponent<vp_SimpleInventory>();
 		int ammos = inventory.m_WeaponTypes[2].LoadedAmmo + inventory.m_WeaponTypes[3].LoadedAmmo;
-		ammoLabels[i].text = "Ammo:   "+ammos;	
-		scoreLabels[i].text = "Score:  "+ScoreManager.instance.currentPoints;	
-		killLabels[i].text = "Kills:      "+kills;		
-		timeLabels[i].text = "Time:   "+(int)elapsedTime+" s";	
-		levelLabels[i].text = "Level   "+currentWave;	
+		ammoLabels[0].text = "Ammo:   "+ammos;	
+		scoreLabels[0].text = "Score:  "+ScoreManager.instance.currentPoints;	
+		killLabels[0].text = "Kills:      "+kills;		
+		timeLabels[0].text = "Time:   "+(int)elapsedTime+" s";	
+		levelLabels[0].text = "Level   "+currentWave;	
 			
 			
 	}
